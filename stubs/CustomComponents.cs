@@ -1,0 +1,118 @@
+// Stand-in for the host library's custom components: message box, two-panel control, tool-box
+// button and tab control. Plain layout; only the members the plug-ins call.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace EltaZo.Common.CustomComponents
+{
+    public enum CustomMessageBoxButtons { OK, YesNo }
+    public enum CustomMessageBoxResult { OK, Yes, No }
+
+    /// <summary>
+    /// A message dialog. Every message shown is kept in Messages. While Answer is set (a test
+    /// sets it), no dialog opens and Yes/No questions get that answer.
+    /// </summary>
+    public static class CustomMessageBox
+    {
+        public static readonly List<string> Messages = new List<string>();
+        public static CustomMessageBoxResult? Answer;
+
+        public static CustomMessageBoxResult Show(string text, bool topMost)
+        {
+            return Show(text, CustomMessageBoxButtons.OK, topMost);
+        }
+
+        public static CustomMessageBoxResult Show(string text, bool topMost, bool critical)
+        {
+            return Show(text, CustomMessageBoxButtons.OK, topMost);
+        }
+
+        public static CustomMessageBoxResult Show(string text, CustomMessageBoxButtons buttons, bool topMost)
+        {
+            Messages.Add(text);
+            if (buttons == CustomMessageBoxButtons.OK)
+            {
+                if (Answer == null) { MessageBox.Show(text); }
+                return CustomMessageBoxResult.OK;
+            }
+            if (Answer != null) { return Answer.Value; }
+            return MessageBox.Show(text, "", MessageBoxButtons.YesNo) == DialogResult.Yes ? CustomMessageBoxResult.Yes : CustomMessageBoxResult.No;
+        }
+    }
+
+    public enum ToolBoxPositionEnum { Left, Right }
+    public enum FixedSizePanel { None, Panel1, Panel2 }
+    public enum PanelOrientation { Horizontal, Vertical }
+    public enum ToolBoxButtonsAlignment { Left, Right, Transparent }
+
+    public class StandardTabControl : TabControl { }
+
+    /// <summary>A square toolbar button; targetPanel is the control it stands for.</summary>
+    public class ToolBoxButton : Button
+    {
+        public bool Active { get; set; }
+        public Control targetPanel { get; set; }
+    }
+
+    /// <summary>
+    /// A toolbar of square buttons (groupBoxToolBar) beside the content (panel1). The transfer
+    /// and printer icons raise PrenosButtonClick and PrintButtonClick.
+    /// </summary>
+    public class TwoPanels : Panel
+    {
+        public FlowLayoutPanel groupBoxToolBar = new FlowLayoutPanel();
+        public Panel panel1 = new Panel();
+        public Button button1 = new Button();
+        public ToolBoxButton toolBoxButtonPanel1 = new ToolBoxButton();
+        public ToolBoxButton buttonPrenos = new ToolBoxButton();
+        public ToolBoxButton buttonPrint = new ToolBoxButton();
+
+        public ToolBoxPositionEnum PositionOfToolbox { get; set; }
+        public FixedSizePanel OneFixedSizePanel { get; set; }
+        public PanelOrientation OrientationOfPanel { get; set; }
+        public double initPercentX;
+        public double initPercentY;
+
+        public event EventHandler PrenosButtonClick;
+        public event EventHandler PrintButtonClick;
+
+        public TwoPanels()
+        {
+            toolBoxButtonPanel1.Size = new Size(40, 40);
+            groupBoxToolBar.FlowDirection = FlowDirection.TopDown;
+            groupBoxToolBar.Dock = DockStyle.Left;
+            groupBoxToolBar.Width = 50;
+            panel1.Dock = DockStyle.Fill;
+            foreach (ToolBoxButton b in new[] { buttonPrenos, buttonPrint })
+            {
+                b.Size = toolBoxButtonPanel1.Size;
+                b.Visible = false;
+                groupBoxToolBar.Controls.Add(b);
+            }
+            buttonPrenos.Text = "⇄";
+            buttonPrint.Text = "🖶";
+            buttonPrenos.Click += (s, e) => { if (PrenosButtonClick != null) { PrenosButtonClick(this, e); } };
+            buttonPrint.Click += (s, e) => { if (PrintButtonClick != null) { PrintButtonClick(this, e); } };
+            groupBoxToolBar.Controls.Add(button1);
+            Controls.Add(panel1);
+            Controls.Add(groupBoxToolBar);
+        }
+
+        public void showPrenosIcon() { buttonPrenos.Visible = true; }
+        public void showPrinterIcon() { buttonPrint.Visible = true; }
+        // Paging and the ring mover are not rebuilt.
+        public void showPageControls() { }
+        public void showRingMover() { }
+
+        /// <summary>The clicked button becomes the active one.</summary>
+        public void toolBoxButtonPanel_MouseClick(object sender, MouseEventArgs e)
+        {
+            foreach (Control c in groupBoxToolBar.Controls)
+            {
+                if (c is ToolBoxButton) { ((ToolBoxButton)c).Active = c == sender; }
+            }
+        }
+    }
+}

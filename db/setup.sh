@@ -1,6 +1,6 @@
 #!/usr/bin/env bash
 # Installs what is missing, starts PostgreSQL and creates both databases afresh with their schema.
-# Given files (the example's data) are loaded after the schema into the main database.
+# With a folder (example), its pajek-data.sql and abraxas-data.sql are loaded after the schema.
 set -euo pipefail
 cd "$(dirname "$0")/.."
 need=""
@@ -23,5 +23,6 @@ CREATE DATABASE pajek OWNER stockinv;
 CREATE DATABASE abraxas OWNER stockinv;
 SQL
 export PGPASSWORD=stockinv
-cat db/pajek.sql stubs/convert.sql "$@" | psql -q -v ON_ERROR_STOP=1 -h localhost -U stockinv pajek
-psql -q -v ON_ERROR_STOP=1 -h localhost -U stockinv abraxas < db/abraxas.sql
+data=${1:+$1/pajek-data.sql}
+cat db/pajek.sql stubs/convert.sql $data | psql -q -v ON_ERROR_STOP=1 -h localhost -U stockinv pajek
+cat db/abraxas.sql ${1:+$1/abraxas-data.sql} | psql -q -v ON_ERROR_STOP=1 -h localhost -U stockinv abraxas

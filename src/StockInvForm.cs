@@ -505,6 +505,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                 this.buttonFreeIssueEverything.BackColor = Color.Transparent;
                 this.buttonFreeIssueEverything.Tag = ToolBoxButtonsAlignment.Right;
                 this.buttonFreeIssueEverything.Click += OnButtonFreeIssueEverything_Click;
+                // Shown by dgvLocation_SelectionChanged only while location 0001 is chosen.
+                this.buttonFreeIssueEverything.Visible = false;
 
                 Bitmap bmTwo = new Bitmap(panele.toolBoxButtonPanel1.Width, panele.toolBoxButtonPanel1.Height);
                 Graphics g2 = Graphics.FromImage(bmTwo);

@@ -44,13 +44,14 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                     return this.SubForm;
                 }
 
-                // Reuses an open screen rather than creating a second one.
-                if (this.SubForm == null) { this.SubForm = new StockInvForm(accForm.GetPajekConnString(), null); }
-
-                // Handlers are attached on every call, including when the screen is reused, so
-                // repeated calls add further subscriptions.
-                this.SubForm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(subForm_FormClosed);
-                accForm.eventLogOutUsers += accForm_eventLogOutUsers;
+                // Reuses an open screen rather than creating a second one. Handlers are attached
+                // once, when the screen is created.
+                if (this.SubForm == null)
+                {
+                    this.SubForm = new StockInvForm(accForm.GetPajekConnString(), null);
+                    this.SubForm.FormClosed += new System.Windows.Forms.FormClosedEventHandler(subForm_FormClosed);
+                    accForm.eventLogOutUsers += accForm_eventLogOutUsers;
+                }
                 ((StockInvForm)this.SubForm).strDB2NS = accForm.DB2NSPAJEK;
                 ((StockInvForm)this.SubForm).iAccForm = iAccForm;
             }

@@ -91,8 +91,8 @@ namespace EltaZo.Common.CustomComponents
                 b.Visible = false;
                 groupBoxToolBar.Controls.Add(b);
             }
-            buttonPrenos.Text = "⇄";
-            buttonPrint.Text = "🖶";
+            buttonPrenos.Text = "Prenos";
+            buttonPrint.Text = "Tisk";
             buttonPrenos.Click += (s, e) => { if (PrenosButtonClick != null) { PrenosButtonClick(this, e); } };
             buttonPrint.Click += (s, e) => { if (PrintButtonClick != null) { PrintButtonClick(this, e); } };
             groupBoxToolBar.Controls.Add(button1);

@@ -2,6 +2,7 @@
 // Columns lookups that ignore case as .NET Framework's do (Mono's match case exactly).
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Forms;
 
 namespace EltaZo.ZENDANIA.CustomControls
@@ -16,6 +17,42 @@ namespace EltaZo.ZENDANIA.CustomControls
         {
             get { return SelectionMode == DataGridViewSelectionMode.FullRowSelect; }
             set { SelectionMode = value ? DataGridViewSelectionMode.FullRowSelect : DataGridViewSelectionMode.CellSelect; }
+        }
+
+        /// <summary>
+        /// Mono binds the data again when the handle is made (a grid on a tab shown later); the
+        /// column settings made before are kept, as .NET Framework keeps them.
+        /// </summary>
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            List<DataGridViewColumn> before = new List<DataGridViewColumn>();
+            foreach (DataGridViewColumn col in base.Columns) { before.Add(col); }
+            base.OnHandleCreated(e);
+            foreach (DataGridViewColumn old in before)
+            {
+                DataGridViewColumn col = Columns[old.Name];
+                if (col != null && col != old)
+                {
+                    col.Visible = old.Visible;
+                    col.HeaderText = old.HeaderText;
+                    col.AutoSizeMode = old.AutoSizeMode;
+                }
+            }
+        }
+
+        /// <summary>
+        /// .NET Framework raises SelectionChanged once the new row is selected; Mono raises it for
+        /// each step too (the new current row not yet selected, or both rows selected). Those
+        /// steps are left out.
+        /// </summary>
+        protected override void OnSelectionChanged(EventArgs e)
+        {
+            if (SelectionMode == DataGridViewSelectionMode.FullRowSelect &&
+                ((CurrentRow != null && !CurrentRow.Selected) || (!MultiSelect && SelectedRows.Count > 1)))
+            {
+                return;
+            }
+            base.OnSelectionChanged(e);
         }
 
         public new ColumnLookup Columns { get { return new ColumnLookup(base.Columns); } }

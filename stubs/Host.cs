@@ -78,6 +78,16 @@ namespace EltaZo.Common.Plugin
             ConnectionString = connString;
         }
 
+        /// <summary>
+        /// Mono hands F1 only to the focused control; .NET Framework hands the help request on to
+        /// the form, and so does this.
+        /// </summary>
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            if (keyData == Keys.F1) { OnHelpRequested(new HelpEventArgs(MousePosition)); return true; }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         /// <summary>The host calls this when the user asks for fresh data.</summary>
         public virtual void RefreshData() { }
     }

@@ -81,6 +81,31 @@ namespace StockInventory.Tests
             }
         }
 
+        /// <summary>
+        /// Firm 4's coins and locations 0001 Sortirka and 0002 Blagajna. Object list 51010 has one
+        /// group whose chain (C050, C200, C010) differs from the order of codes and of ids.
+        /// </summary>
+        public static void Coins()
+        {
+            Exec("SET search_path TO db2nspajek;" +
+                 "INSERT INTO Types VALUES (103, 'kos', 'KOS'), (104, 'rola', 'ROL');" +
+                 "INSERT INTO Customer VALUES ('0001', 4, 1002, 'Sortirka'), ('0002', 4, 1002, 'Blagajna');" +
+                 "INSERT INTO Subject VALUES ('0001', 4, 1002, 'Sortirka'), ('0002', 4, 1002, 'Blagajna');" +
+                 "INSERT INTO Products VALUES ('C200', 4, 1011, '2 EUR', 2, 25, 104, 103), ('C050', 4, 1011, '50 c', 0.5, 40, 104, 103), " +
+                 "  ('C010', 4, 1011, '10 c', 0.1, 40, 104, 103);" +
+                 "INSERT INTO Object_Interconnections VALUES (1, '51010', 4, 2023, 'G1', 4, 2024, NULL, NULL, NULL), " +
+                 "  (10, 'G1', 4, 2024, 'C010', 4, 1011, 'C200', 4, 1011), (11, 'G1', 4, 2024, 'C200', 4, 1011, 'C050', 4, 1011), " +
+                 "  (12, 'G1', 4, 2024, 'C050', 4, 1011, NULL, NULL, NULL);");
+        }
+
+        /// <summary>A stock row of a coin; owner 1 with status 1 is active stock.</summary>
+        public static void Stock(int sidd, string location, string code, decimal amount, string serial = null, int owner = 1, int status = 1)
+        {
+            Exec(String.Format(System.Globalization.CultureInfo.InvariantCulture,
+                "INSERT INTO db2nspajek.Stock VALUES ({0}, '{1}', 4, 1002, {5}, 4, 1001, '{2}', 4, 1011, {3}, 104, 0, 103, {4}, {6})",
+                sidd, location, code, amount, serial == null ? "NULL" : "'" + serial + "'", owner, status));
+        }
+
         public static DataTable Query(string sql)
         {
             using (OdbcConnection conn = new OdbcConnection(Pajek))

@@ -1,5 +1,7 @@
 using System;
 using System.Data;
+using System.Linq;
+using System.Windows.Forms;
 using System.Data.Odbc;
 using System.Reflection;
 using EltaZo.Common;
@@ -53,6 +55,22 @@ namespace StockInventory.Tests
             StockInvForm form = (StockInvForm)Plugin.GetForm();
             form.Show();
             return form;
+        }
+
+        /// <summary>Chooses the grid's row whose cell in the column holds the text, as a click does.</summary>
+        public static void Choose(DataGridView grid, string column, string text)
+        {
+            foreach (DataGridViewRow row in grid.Rows)
+            {
+                if (row.Cells[column].Value.ToString() == text) { grid.CurrentCell = row.Cells[column]; return; }
+            }
+            throw new ArgumentException(text + " is not in " + grid.Name);
+        }
+
+        /// <summary>The grid's column as shown, a text per row.</summary>
+        public static string[] Shown(DataGridView grid, string column)
+        {
+            return grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells[column].Value.ToString()).ToArray();
         }
 
         public static T Field<T>(object target, string name)

@@ -199,7 +199,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
         {
             try
             {
-                if (CustomMessageBox.Show("Ste prepričani, da želite izbrisati škatlo s serijsko številko " + e.Row.Cells[0].Value.ToString().Trim() + "?", CustomMessageBoxButtons.YesNo, true) == CustomMessageBoxResult.No)
+                if (CustomMessageBox.Show("Ste prepričani, da želite izbrisati škatlo s serijsko številko " + e.Row.Cells[1].Value.ToString().Trim() + "?", CustomMessageBoxButtons.YesNo, true) == CustomMessageBoxResult.No)
                 {
                     e.Cancel = true;
                     return;
@@ -217,36 +217,36 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                             odbcCommand.Transaction = trans;
                             odbcCommand.CommandText = "DELETE FROM " + strDB2NS + ".Documents_Stock_Link WHERE SIDD IN (SELECT SIDD FROM " + strDB2NS + ".STOCK WHERE ObjectCode = ? AND ObjectFirm = ? AND ObjectType = ?)";
                             odbcCommand.Parameters.Clear();
-                            // The key is the trimmed text of the row's first cell.
-                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[0].Value.ToString().Trim());
+                            // The key is the trimmed box code, the row's second cell ("Škatla ID").
+                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[1].Value.ToString().Trim());
                             odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
                             odbcCommand.Parameters.AddWithValue("@TYPE", 1017);
                             odbcCommand.ExecuteNonQuery();
 
                             odbcCommand.CommandText = "DELETE FROM " + strDB2NS + ".STOCK WHERE ObjectCode = ? AND ObjectFirm = ? AND ObjectType = ?";
                             odbcCommand.Parameters.Clear();
-                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[0].Value.ToString().Trim());
+                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[1].Value.ToString().Trim());
                             odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
                             odbcCommand.Parameters.AddWithValue("@TYPE", 1017);
                             odbcCommand.ExecuteNonQuery();
 
                             odbcCommand.CommandText = "DELETE FROM " + strDB2NS + ".Position WHERE Code = ? AND Firm = ? AND Type = ?";
                             odbcCommand.Parameters.Clear();
-                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[0].Value.ToString().Trim());
+                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[1].Value.ToString().Trim());
                             odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
                             odbcCommand.Parameters.AddWithValue("@TYPE", 1017);
                             odbcCommand.ExecuteNonQuery();
 
                             odbcCommand.CommandText = "DELETE FROM " + strDB2NS + ".Products WHERE Code = ? AND Firm = ? AND Type = ?";
                             odbcCommand.Parameters.Clear();
-                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[0].Value.ToString().Trim());
+                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[1].Value.ToString().Trim());
                             odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
                             odbcCommand.Parameters.AddWithValue("@TYPE", 1017);
                             odbcCommand.ExecuteNonQuery();
 
                             odbcCommand.CommandText = "DELETE FROM " + strDB2NS + ".Object WHERE Code = ? AND Firm = ? AND Type = ?";
                             odbcCommand.Parameters.Clear();
-                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[0].Value.ToString().Trim());
+                            odbcCommand.Parameters.AddWithValue("@CODE", e.Row.Cells[1].Value.ToString().Trim());
                             odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
                             odbcCommand.Parameters.AddWithValue("@TYPE", 1017);
                             odbcCommand.ExecuteNonQuery();
@@ -257,7 +257,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                     odbcConn.Close();
                 }
 
-                string s = e.Row.Cells[0].Value.ToString().Trim();
+                string s = e.Row.Cells[1].Value.ToString().Trim();
             }
             catch (Exception ex)
             {

@@ -11,13 +11,14 @@ namespace EltaZo.Common.CustomComponents
     public enum CustomMessageBoxResult { OK, Yes, No }
 
     /// <summary>
-    /// A message dialog. Every message shown is kept in Messages. While Answer is set (a test
-    /// sets it), no dialog opens and Yes/No questions get that answer.
+    /// A message dialog. Every message shown is kept in Messages. While Answers is set (a test
+    /// sets it), no dialog opens and each Yes/No question takes the next answer, Yes when none
+    /// is left.
     /// </summary>
     public static class CustomMessageBox
     {
         public static readonly List<string> Messages = new List<string>();
-        public static CustomMessageBoxResult? Answer;
+        public static Queue<CustomMessageBoxResult> Answers;
 
         public static CustomMessageBoxResult Show(string text, bool topMost)
         {
@@ -34,10 +35,10 @@ namespace EltaZo.Common.CustomComponents
             Messages.Add(text);
             if (buttons == CustomMessageBoxButtons.OK)
             {
-                if (Answer == null) { MessageBox.Show(text); }
+                if (Answers == null) { MessageBox.Show(text); }
                 return CustomMessageBoxResult.OK;
             }
-            if (Answer != null) { return Answer.Value; }
+            if (Answers != null) { return Answers.Count > 0 ? Answers.Dequeue() : CustomMessageBoxResult.Yes; }
             return MessageBox.Show(text, "", MessageBoxButtons.YesNo) == DialogResult.Yes ? CustomMessageBoxResult.Yes : CustomMessageBoxResult.No;
         }
     }

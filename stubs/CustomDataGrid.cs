@@ -3,6 +3,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace EltaZo.ZENDANIA.CustomControls
@@ -53,6 +54,27 @@ namespace EltaZo.ZENDANIA.CustomControls
                 return;
             }
             base.OnSelectionChanged(e);
+        }
+
+        /// <summary>
+        /// Delete removes the selected rows, each after UserDeletingRow lets it go, as .NET
+        /// Framework does; Mono removes them without asking.
+        /// </summary>
+        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
+        {
+            if (e.KeyCode != Keys.Delete || !AllowUserToDeleteRows || IsCurrentCellInEditMode) { return base.ProcessDataGridViewKey(e); }
+            foreach (DataGridViewRow row in new List<DataGridViewRow>(SelectedRows.Cast<DataGridViewRow>()))
+            {
+                DataGridViewRowCancelEventArgs deleting = new DataGridViewRowCancelEventArgs(row);
+                OnUserDeletingRow(deleting);
+                if (!deleting.Cancel && !row.IsNewRow)
+                {
+                    if (row.DataBoundItem is System.Data.DataRowView) { ((System.Data.DataRowView)row.DataBoundItem).Delete(); }
+                    else { Rows.Remove(row); }
+                    OnUserDeletedRow(new DataGridViewRowEventArgs(row));
+                }
+            }
+            return true;
         }
 
         public new ColumnLookup Columns { get { return new ColumnLookup(base.Columns); } }

@@ -13,9 +13,7 @@ namespace StockInventory.Tests
         [Fact]
         public void BothWorkersLoggedInOpenTheScreenOnTheSettingsSchema()
         {
-            Host.LogIn();
-            StockInvForm form = (StockInvForm)Host.Plugin.GetForm();
-            Assert.NotNull(form);
+            StockInvForm form = Host.Open();
             Assert.Equal("DB2NSPAJEK", form.strDB2NS);
         }
 

@@ -1,0 +1,259 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using EltaZo.Common.CustomComponents;
+using EltaZo.SubForm.ZENDANIA.StockInventory;
+using Xunit;
+
+namespace StockInventory.Tests
+{
+    /// <summary>Jobs 7 to 11: the screen's actions, from its own buttons and handlers.</summary>
+    public class ActionTests
+    {
+        public ActionTests() { Host.Fresh(); Db.Coins(); }
+
+        private static TwoPanels Panels(StockInvForm form) { return Host.Field<TwoPanels>(form, "panele"); }
+
+        private static string Printed() { return File.Exists(Host.Printed) ? File.ReadAllText(Host.Printed) : ""; }
+
+        private static int Count(string from) { return Convert.ToInt32(Db.Query("SELECT count(*) FROM db2nspajek." + from).Rows[0][0]); }
+
+        private static decimal Amount(string location, string code)
+        {
+            return Convert.ToDecimal(Db.Query("SELECT ObjectAmount1 FROM db2nspajek.Stock WHERE OwnCode = 1 AND LocCode = '" + location + "' AND ObjectCode = '" + code + "'").Rows[0][0]);
+        }
+
+        private static readonly string[] BoxTables = { "Documents_Stock_Link", "Stock", "Position", "Products WHERE Type = 1017", "Object WHERE Type = 1017" };
+
+        private static StockInvForm OpenOnBoxes()
+        {
+            Db.Exec("SET search_path TO db2nspajek;" +
+                "INSERT INTO Products (Code, Firm, Type) VALUES ('BOX1', 4, 1017), ('BOX2', 4, 1017);" +
+                "INSERT INTO Object (Code, Firm, Type) VALUES ('BOX1', 4, 1017), ('BOX2', 4, 1017);" +
+                "INSERT INTO Position (Firm, DocType, Head, Position, Code, Type) VALUES (4, 10007, 'B', 1, 'BOX1', 1017), (4, 10007, 'B', 2, 'BOX2', 1017);" +
+                "INSERT INTO Stock (Sidd, ObjectCode, ObjectFirm, ObjectType) VALUES (1, 'BOX1', 4, 1017), (2, 'BOX2', 4, 1017);" +
+                "INSERT INTO Documents_Stock_Link (Firm, Didd, Sidd, Head, Position) VALUES (4, 1, 1, 'B', 1), (4, 2, 2, 'B', 2);");
+            StockInvForm form = Host.Open();
+            Host.Choose(Host.Grid(form, "dgvBoxes"), "Škatla ID", "BOX1");
+            return form;
+        }
+
+        [Fact]
+        public void DeletingABoxRemovesAllItsRows()
+        {
+            StockInvForm form = OpenOnBoxes();
+            Host.Call(Host.Grid(form, "dgvBoxes"), "ProcessDataGridViewKey", new KeyEventArgs(Keys.Delete));
+
+            Assert.Equal("Ste prepričani, da želite izbrisati škatlo s serijsko številko BOX1?", Assert.Single(CustomMessageBox.Messages));
+            Assert.Equal(new[] { "BOX2" }, Host.Shown(Host.Grid(form, "dgvBoxes"), "Škatla ID"));
+            Assert.All(BoxTables, table => Assert.Equal(1, Count(table)));
+        }
+
+        [Fact]
+        public void AnsweringNoKeepsTheBox()
+        {
+            StockInvForm form = OpenOnBoxes();
+            CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.No);
+            Host.Call(Host.Grid(form, "dgvBoxes"), "ProcessDataGridViewKey", new KeyEventArgs(Keys.Delete));
+
+            Assert.Equal(new[] { "BOX1", "BOX2" }, Host.Shown(Host.Grid(form, "dgvBoxes"), "Škatla ID"));
+            Assert.All(BoxTables, table => Assert.Equal(2, Count(table)));
+        }
+
+        private static Button IssueButton(StockInvForm form) { return Host.Field<Button>(form, "buttonFreeIssueEverything"); }
+
+        [Fact]
+        public void IssuingSortirkaMovesItsStockToAnIssueDocumentAndPrintsIt()
+        {
+            Db.Stock(1, "0001", "C200", 4);
+            Db.Stock(2, "0001", "C050", 2);
+            Db.Stock(3, "0002", "C200", 1);
+            StockInvForm form = Host.Open();
+            Assert.False(IssueButton(form).Visible);
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0001");
+            Assert.True(IssueButton(form).Visible);
+            IssueButton(form).PerformClick();
+
+            Assert.Equal(1, Count("Head WHERE DocType = 10006 AND Head LIKE 'SKA%' AND AddParam2 = '0001' AND MWrite1 = 11 AND MWrite2 = 12"));
+            Assert.Equal(1, Count("DelNote WHERE DocType = 10006"));
+            Assert.Equal(2, Count("Position WHERE DocType = 10006"));
+            Assert.Equal(2, Count("Stock WHERE LocCode = '0' AND Status = 9"));
+            Assert.Equal(2, Count("Documents_Stock_Link WHERE DocType = 10006 AND Sidd IN (SELECT Sidd FROM db2nspajek.Stock WHERE LocCode = '0')"));
+            Assert.Equal(0, Count("Stock WHERE LocCode = '0001'"));
+            Assert.Equal(1, Count("Stock WHERE LocCode = '0002'"));
+            Assert.Contains("Report: CRFreeIssue", Printed());
+            Assert.Contains("SourceLoc = Sortirka", Printed());
+            Assert.Contains("Trezorec2 = Bojan Kos", Printed());
+            Assert.Equal(0, Host.Grid(form, "dgvFinancno").Rows.Count);
+
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0002");
+            Assert.False(IssueButton(form).Visible);
+        }
+
+        [Fact]
+        public void AnsweringNoIssuesNothing()
+        {
+            Db.Stock(1, "0001", "C200", 4);
+            StockInvForm form = Host.Open();
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0001");
+            CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.No);
+            IssueButton(form).PerformClick();
+            Assert.Equal(0, Count("Head"));
+            Assert.Equal(1, Count("Stock WHERE LocCode = '0001'"));
+        }
+
+        /// <summary>Clicks the button while a timer answers the dialog that it opens.</summary>
+        private static void AnswerUncountedAmanets(StockInvForm form, DialogResult answer)
+        {
+            Timer timer = new Timer { Interval = 100 };
+            timer.Tick += (s, e) =>
+            {
+                ListUncAmanetsForm dialog = Application.OpenForms.OfType<ListUncAmanetsForm>().FirstOrDefault();
+                if (dialog == null) { return; }
+                timer.Stop();
+                dialog.Contents.Rows.Add("Pošta Center", 3m);
+                dialog.Contents.Rows.Add("Banka Sever", 1m);
+                dialog.DialogResult = answer;
+            };
+            timer.Start();
+            Host.Field<Button>(form, "buttonAddUncAmanet").PerformClick();
+            timer.Dispose();
+        }
+
+        [Fact]
+        public void UncountedAmanetsAreWrittenAndPrinted()
+        {
+            StockInvForm form = Host.Open();
+            AnswerUncountedAmanets(form, DialogResult.OK);
+
+            Assert.Equal(1, Count("Head WHERE DocType = 10009 AND Head LIKE 'FREE%'"));
+            Assert.Equal(1, Count("DelNote WHERE DocType = 10009"));
+            Assert.Equal(1, Count("Position WHERE DocType = 10009 AND Code = 'FREEITEM0000' AND AddParam1 = 'Pošta Center' AND Amount1 = 3"));
+            Assert.Equal(2, Count("Position WHERE DocType = 10009"));
+            Assert.Contains("Report: CRUncountedAmanets", Printed());
+            Assert.Contains("Banka Sever | 1", Printed());
+        }
+
+        [Fact]
+        public void CancellingTheUncountedAmanetsWritesNothing()
+        {
+            StockInvForm form = Host.Open();
+            AnswerUncountedAmanets(form, DialogResult.Cancel);
+            Assert.Equal(0, Count("Head"));
+            Assert.Equal("", Printed());
+        }
+
+        [Fact]
+        public void TheUncountedAmanetsRowsNeedASenderAndAWholeQuantity()
+        {
+            using (ListUncAmanetsForm dialog = new ListUncAmanetsForm())
+            {
+                dialog.Contents.Rows.Add("", 3m);
+                dialog.Contents.Rows.Add("Pošta", 2.5m);
+                dialog.Contents.Rows.Add(new string('x', 60), 3m);
+                dialog.Show();
+                DataGridView grid = Host.Field<DataGridView>(dialog, "gridContents");
+                Func<int, bool> refused = row =>
+                {
+                    DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(0, row);
+                    Host.Call(dialog, "OnGridContents_RowValidating", grid, e);
+                    return e.Cancel;
+                };
+                Assert.True(refused(0));
+                Assert.True(refused(1));
+                Assert.False(refused(2));
+                Assert.Equal(new string('x', 50), grid[0, 2].Value);
+                Assert.Equal(new[] { "Vnos naslova zbirnika/pošiljatelja je obvezen!", "Vnos količine je obvezen!",
+                    "Največja dovoljena dolžina naziva zbirnika/pošiljatelja je 50 znakov! Vnos bo skrajšan." }, CustomMessageBox.Messages);
+            }
+        }
+
+        [Fact]
+        public void PrintingSendsTheMoneyOrThePiecesReport()
+        {
+            Db.Stock(1, "0001", "C200", 4);
+            StockInvForm form = Host.Open();
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0001");
+            Panels(form).buttonPrint.PerformClick();
+            Host.Field<TabControl>(form, "tabControlView").SelectedIndex = 1;
+            Panels(form).buttonPrint.PerformClick();
+
+            string[] reports = Printed().Split(new[] { "Report: " }, StringSplitOptions.RemoveEmptyEntries);
+            Assert.Equal(2, reports.Length);
+            foreach (string report in reports)
+            {
+                Assert.Contains("DocumentID = Aktualno stanje", report);
+                Assert.Contains("Date = " + DateTime.Today.ToString("d.M.yyyy"), report);
+                Assert.Contains("Location = Sortirka", report);
+                Assert.Contains("WorkerID1 = Ana Novak", report);
+            }
+            Assert.StartsWith("CRFinancial", reports[0]);
+            Assert.Contains("2 € | 100 | 200.00", reports[0]);
+            Assert.StartsWith("CRPerOBjectReport", reports[1]);
+            Assert.Contains("C200 | 0001 | Sortirka | 2 EUR | 4.0000 | rola", reports[1]);
+        }
+
+        private static StockInvForm OpenOnCount()
+        {
+            Db.CountDocument();
+            StockInvForm form = Host.Open();
+            Host.Choose(Host.Grid(form, "dgvStockType"), "Head", "INV1");
+            return form;
+        }
+
+        [Fact]
+        public void TransferringACountReconcilesActiveStockAddsAmanetsAndPrints()
+        {
+            Db.Stock(1, "0001", "C200", 3);
+            Db.Stock(2, "0002", "C010", 5);
+            StockInvForm form = OpenOnCount();
+            Panels(form).buttonPrenos.PerformClick();
+
+            Assert.Contains("Stanje zaloge: 170", CustomMessageBox.Messages[1]);
+            Assert.Equal(6, Amount("0001", "C200"));
+            Assert.Equal(0, Amount("0002", "C010"));
+            Assert.Equal(2, Amount("0002", "C050"));
+            Assert.Contains("Report: CRTransferReport", Printed());
+            Assert.StartsWith("Prenos Inventurnega stanja v trenutno stanje zaloge je bil uspešno izveden!", CustomMessageBox.Messages.Last());
+        }
+
+        [Fact]
+        public void AMismatchAnsweredNoKeepsTheStock()
+        {
+            Db.Stock(1, "0001", "C200", 3);
+            StockInvForm form = OpenOnCount();
+            CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.Yes);
+            CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.No);
+            Panels(form).buttonPrenos.PerformClick();
+            Assert.Equal(3, Amount("0001", "C200"));
+            Assert.Equal(1, Count("Stock WHERE OwnCode = 1"));
+            Assert.Equal("", Printed());
+        }
+
+        [Fact]
+        public void StockBeingPackedBlocksTheTransferAndCanBeListed()
+        {
+            Db.Stock(1, "REL01", "C200", 3);
+            StockInvForm form = OpenOnCount();
+            Panels(form).buttonPrenos.PerformClick();
+            Assert.StartsWith("Prenos inventure v trenutno stanje ni mogoč", CustomMessageBox.Messages[1]);
+            Assert.Contains("LocCode:REL01", CustomMessageBox.Messages[2]);
+            Assert.Equal(3, Amount("REL01", "C200"));
+        }
+
+        [Fact]
+        public void AZeroCountOrTheActiveStockRowIsRefused()
+        {
+            Db.Head("INV2", 10004, "CURRENT_DATE");
+            Db.Stock(1, "0001", "C200", 3);
+            StockInvForm form = Host.Open();
+            Panels(form).buttonPrenos.PerformClick();
+            Assert.StartsWith("Izbrano je trenutno stanje zaloge!", CustomMessageBox.Messages.Last());
+
+            Host.Choose(Host.Grid(form, "dgvStockType"), "Head", "INV2");
+            Panels(form).buttonPrenos.PerformClick();
+            Assert.Equal("Finančno stanje inventurnega dokumenta je enako 0 €. Prenos stanja onemogočen!", CustomMessageBox.Messages.Last());
+        }
+    }
+}

@@ -77,6 +77,13 @@ namespace EltaZo.ZENDANIA.CustomControls
             return true;
         }
 
+        /// <summary>Mono lays Fill columns out again only on a resize; .NET Framework does it here.</summary>
+        public new void AutoResizeColumns()
+        {
+            base.AutoResizeColumns();
+            OnResize(EventArgs.Empty);
+        }
+
         public new ColumnLookup Columns { get { return new ColumnLookup(base.Columns); } }
 
         public class ColumnLookup : IEnumerable

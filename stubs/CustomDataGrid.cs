@@ -1,5 +1,6 @@
 // Stand-in for the custom data grid: a DataGridView with the extra properties the files set, and
-// Columns lookups that ignore case as .NET Framework's do (Mono's match case exactly).
+// Columns lookups that ignore case as .NET Framework's do (Mono's match case exactly). Where else
+// Mono's grid differs from .NET Framework's in what the files rely on, it does as .NET does.
 using System;
 using System.Collections;
 using System.Collections.Generic;

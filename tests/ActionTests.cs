@@ -187,6 +187,7 @@ namespace StockInventory.Tests
                 Assert.Contains("Date = " + DateTime.Today.ToString("d.M.yyyy"), report);
                 Assert.Contains("Location = Sortirka", report);
                 Assert.Contains("WorkerID1 = Ana Novak", report);
+                Assert.Contains("WorkerID2 = Bojan Kos", report);
             }
             Assert.StartsWith("CRFinancial", reports[0]);
             Assert.Contains("2 € | 100 | 200.00", reports[0]);

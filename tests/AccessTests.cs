@@ -71,7 +71,7 @@ namespace StockInventory.Tests
             StockInvForm form = Host.Open();
             Db.Stock(1, "0001", "C200", 4);
             form.RefreshData();
-            Assert.Equal("Skupaj: 200.00 €", Host.Field<FinancialReportTabForm>(form, "finRepTab").labelSum.Text);
+            Assert.Equal("Skupaj: 200.00 €", Host.Sum(form));
         }
     }
 }

@@ -63,6 +63,9 @@ namespace StockInventory.Tests
 
         public static DataGridView Grid(StockInvForm form, string name) { return Field<DataGridView>(form, name); }
 
+        /// <summary>The money total shown under the money tab.</summary>
+        public static string Sum(StockInvForm form) { return Field<FinancialReportTabForm>(form, "finRepTab").labelSum.Text; }
+
         /// <summary>Chooses the grid's row whose cell in the column holds the text, as a click does.</summary>
         public static void Choose(DataGridView grid, string column, string text)
         {

@@ -10,8 +10,6 @@ namespace StockInventory.Tests
     {
         public ViewTests() { Host.Fresh(); Db.Coins(); }
 
-        private static string Sum(StockInvForm form) { return Host.Field<FinancialReportTabForm>(form, "finRepTab").labelSum.Text; }
-
         [Fact]
         public void CountDocumentsOfTheChosenDatesAreListedAfterTheActiveStock()
         {
@@ -48,7 +46,7 @@ namespace StockInventory.Tests
             Assert.Equal(new[] { "2 €", "50 c", "10 c" }, Host.Shown(Host.Grid(form, "dgvFinancno"), "DispName"));
             Assert.Equal(new[] { "100", "120", "40" }, Host.Shown(Host.Grid(form, "dgvFinancno"), "CoinAmount"));
             Assert.Equal(new[] { "200.00", "60.00", "4.00" }, Host.Shown(Host.Grid(form, "dgvFinancno"), "CoinEURTotal"));
-            Assert.Equal("Skupaj: 264.00 €", Sum(form));
+            Assert.Equal("Skupaj: 264.00 €", Host.Sum(form));
             Assert.Equal(new[] { "10 c", "2 EUR", "50 c", "SER-9" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Apoen"));
             Assert.Equal("Ser.", Host.Shown(Host.Grid(form, "dgvKosovno"), "E.M.")[3]);
         }
@@ -66,11 +64,11 @@ namespace StockInventory.Tests
             Assert.Equal(new[] { "Sortirka", "Pakiranje", "Pakiranje", "Pakiranje" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Lokacija"));
             Assert.Equal(new[] { "2 EUR", "50 c", "2 EUR", "10 c" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Apoen"));
             Assert.Equal(new[] { "1.0000", "1.0000", "1.0000", "5.0000" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Količina"));
-            Assert.Equal("Skupaj: 140.00 €", Sum(form));
+            Assert.Equal("Skupaj: 140.00 €", Host.Sum(form));
 
             Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "AAA_PACKING_AAA");
             Assert.Equal(new[] { "Pakiranje", "Pakiranje", "Pakiranje" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Lokacija"));
-            Assert.Equal("Skupaj: 90.00 €", Sum(form));
+            Assert.Equal("Skupaj: 90.00 €", Host.Sum(form));
         }
 
         [Fact]
@@ -83,11 +81,11 @@ namespace StockInventory.Tests
             Assert.Equal(new[] { "2 EUR", "50 c", "S-1", "AM1" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Apoen"));
             Assert.Equal(new[] { "ROL", "ROL", "ID", "REL" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "E.M."));
             Assert.Equal(new[] { "150", "80" }, Host.Shown(Host.Grid(form, "dgvFinancno"), "CoinAmount"));
-            Assert.Equal("Skupaj: 340.00 €", Sum(form));
+            Assert.Equal("Skupaj: 340.00 €", Host.Sum(form));
 
             Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0002");
             Assert.Equal(new[] { "50 c", "S-1" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Apoen"));
-            Assert.Equal("Skupaj: 40.00 €", Sum(form));
+            Assert.Equal("Skupaj: 40.00 €", Host.Sum(form));
         }
 
         [Fact]

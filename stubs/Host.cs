@@ -117,7 +117,7 @@ namespace EltaZo.Common
         public static readonly InterFormCommunication Singleton = new InterFormCommunication();
 
         public List<BaseLansarenPlugin> PluginsSubForms = new List<BaseLansarenPlugin>();
-        public Color StandardBackGroundColor = Color.FromArgb(104, 189, 227);
+        public Color StandardBackGroundColor = Definitions.Singleton.standardBackGroundColor;
         public Font StandardTitleLabelFont = new Font("Tahoma", 9.75F, FontStyle.Bold);
 
         /// <summary>The host shows the help topic asked for.</summary>
@@ -148,7 +148,9 @@ namespace EltaZo.Common
         public static readonly Definitions Singleton = new Definitions();
 
         public Color standardBackGroundColor = Color.FromArgb(104, 189, 227);
-        public Brush standardPanelSelectorBrush = new SolidBrush(Color.FromArgb(104, 189, 227));
+        public Brush standardPanelSelectorBrush;
+
+        private Definitions() { standardPanelSelectorBrush = new SolidBrush(standardBackGroundColor); }
 
         public string AddLeadingZeros(int value, int length)
         {

@@ -4,6 +4,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
 using System.Linq;
 using System.Windows.Forms;
 
@@ -76,6 +78,119 @@ namespace EltaZo.ZENDANIA.CustomControls
                 }
             }
             return true;
+        }
+
+        /// <summary>Set while the grid moves its own current cell: Mono's row code re-enters.</summary>
+        private bool moving;
+
+        /// <summary>A bound grid the user adds rows to, as the uncounted-amanets dialog's.</summary>
+        private bool UserAddsRows { get { return DataSource != null && AllowUserToAddRows && !moving; } }
+
+        private CurrencyManager Data { get { return (CurrencyManager)BindingContext[DataSource, DataMember]; } }
+
+        /// <summary>
+        /// As .NET Framework does: leaving a row checks it (RowValidating, a cancel keeps the user on
+        /// it), and entering the new row adds one data row there. Mono adds an empty row beside it
+        /// and checks nothing.
+        /// </summary>
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
+        {
+            if (!UserAddsRows || rowIndex < 0) { return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick); }
+            bool toNewRow = rowIndex == NewRowIndex;
+            moving = true;
+            try
+            {
+                if ((CurrentCell == null || rowIndex != CurrentCell.RowIndex) && !LeaveRow())
+                {
+                    leaveRefused = true;
+                    if (EditMode == DataGridViewEditMode.EditOnEnter) { BeginEdit(true); }
+                    return false;
+                }
+                if (toNewRow)
+                {
+                    AllowUserToAddRows = false; // Mono's new row goes, so the added row takes its place
+                    Data.AddNew();
+                    AllowUserToAddRows = true;
+                    rowIndex = Data.Position;
+                }
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            }
+            finally { moving = false; }
+        }
+
+        /// <summary>Mono's own row adding is left out: entering the new row adds the row above.</summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (DataSource == null) { base.OnUserAddedRow(e); }
+        }
+
+        /// <summary>
+        /// Ends the edit and checks the current row: RowValidating, then RowValidated and the row
+        /// committed. A row being added that the user never typed into is dropped unchecked.
+        /// </summary>
+        private bool LeaveRow()
+        {
+            int row = CurrentCell == null ? -1 : CurrentCell.RowIndex;
+            if (row < 0 || row == NewRowIndex) { return true; }
+            if (!EndEdit(DataGridViewDataErrorContexts.LeaveControl)) { return false; }
+            DataRowView item = Rows[row].DataBoundItem as DataRowView;
+            if (item != null && item.IsNew && item.Row.ItemArray.All(v => v == DBNull.Value))
+            {
+                base.SetCurrentCellAddressCore(-1, -1, true, false, false); // else Mono moves it onto its new row
+                Data.CancelCurrentEdit();
+                return true;
+            }
+            DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(CurrentCellAddress.X, row);
+            OnRowValidating(e);
+            if (e.Cancel) { return false; }
+            OnRowValidated(new DataGridViewCellEventArgs(CurrentCellAddress.X, row));
+            if (item != null && item.IsNew)
+            {
+                Data.EndCurrentEdit();
+                Data.Refresh(); // Mono's DataView reports the committed row as added once more
+            }
+            return true;
+        }
+
+        /// <summary>Focus leaving the grid leaves its current row; a cancel keeps the focus.</summary>
+        protected override void OnValidating(CancelEventArgs e)
+        {
+            if (UserAddsRows)
+            {
+                moving = true;
+                try { e.Cancel = !LeaveRow(); }
+                finally { moving = false; }
+            }
+            base.OnValidating(e);
+        }
+
+        private bool leaveRefused;
+
+        /// <summary>A click on another row that the check refuses leaves the selection on the current cell.</summary>
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            leaveRefused = false;
+            base.OnMouseDown(e);
+            if (leaveRefused && CurrentCell != null)
+            {
+                ClearSelection();
+                CurrentCell.Selected = true;
+            }
+        }
+
+        /// <summary>Empty text stores DBNull, as .NET Framework's cells do.</summary>
+        protected override void OnColumnAdded(DataGridViewColumnEventArgs e)
+        {
+            if (e.Column.CellTemplate != null && e.Column.CellTemplate.GetType() == typeof(DataGridViewTextBoxCell)) { e.Column.CellTemplate = new TextCell(); }
+            base.OnColumnAdded(e);
+        }
+
+        private class TextCell : DataGridViewTextBoxCell
+        {
+            public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
+            {
+                return "".Equals(formattedValue) ? DBNull.Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            }
         }
 
         /// <summary>Mono lays Fill columns out again only on a resize; .NET Framework does it here.</summary>

@@ -103,29 +103,58 @@ namespace StockInventory.Tests
             Assert.Equal(1, Count("Stock WHERE LocCode = '0001'"));
         }
 
-        /// <summary>Clicks the button while a timer answers the dialog that it opens.</summary>
-        private static void AnswerUncountedAmanets(StockInvForm form, DialogResult answer)
+        /// <summary>Clicks the button while a timer works the dialog that it opens, as a user does.</summary>
+        private static void OnUncountedAmanets(StockInvForm form, Action<ListUncAmanetsForm, DataGridView> work)
         {
+            Exception failed = null;
             Timer timer = new Timer { Interval = 100 };
             timer.Tick += (s, e) =>
             {
                 ListUncAmanetsForm dialog = Application.OpenForms.OfType<ListUncAmanetsForm>().FirstOrDefault();
                 if (dialog == null) { return; }
                 timer.Stop();
-                dialog.Contents.Rows.Add("Pošta Center", 3m);
-                dialog.Contents.Rows.Add("Banka Sever", 1m);
-                dialog.DialogResult = answer;
+                try { work(dialog, Host.Field<DataGridView>(dialog, "gridContents")); }
+                catch (Exception ex) { failed = ex; }
+                if (dialog.DialogResult == DialogResult.None) { dialog.DialogResult = DialogResult.Abort; }
             };
             timer.Start();
             Host.Field<Button>(form, "buttonAddUncAmanet").PerformClick();
             timer.Dispose();
+            if (failed != null) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(failed).Throw(); }
+        }
+
+        /// <summary>Enters the grid's cell and types the text into it.</summary>
+        private static void Type(DataGridView grid, int column, int row, string text)
+        {
+            grid.CurrentCell = grid[column, row];
+            grid.EditingControl.Text = text;
+        }
+
+        /// <summary>Types a row into the grid's new row and leaves it for the new row below.</summary>
+        private static void TypeRow(DataGridView grid, string senderText, string amount)
+        {
+            Type(grid, 0, grid.NewRowIndex, senderText);
+            Type(grid, 1, grid.CurrentCell.RowIndex, amount);
+            grid.CurrentCell = grid[0, grid.NewRowIndex];
+        }
+
+        /// <summary>Clicks a dialog button: the focus goes to it, the grid's row is checked, and the click follows if it got there.</summary>
+        private static void Press(ListUncAmanetsForm dialog, string button)
+        {
+            Button b = Host.Field<Button>(dialog, button);
+            if (b.Focus()) { b.PerformClick(); }
         }
 
         [Fact]
         public void UncountedAmanetsAreWrittenAndPrinted()
         {
             StockInvForm form = Host.Open();
-            AnswerUncountedAmanets(form, DialogResult.OK);
+            OnUncountedAmanets(form, (dialog, grid) =>
+            {
+                TypeRow(grid, "Pošta Center", "3");
+                TypeRow(grid, "Banka Sever", "1");
+                Press(dialog, "btnOK");
+            });
 
             Assert.Equal(1, Count("Head WHERE DocType = 10009 AND Head LIKE 'FREE%'"));
             Assert.Equal(1, Count("DelNote WHERE DocType = 10009"));
@@ -139,34 +168,40 @@ namespace StockInventory.Tests
         public void CancellingTheUncountedAmanetsWritesNothing()
         {
             StockInvForm form = Host.Open();
-            AnswerUncountedAmanets(form, DialogResult.Cancel);
+            OnUncountedAmanets(form, (dialog, grid) =>
+            {
+                grid.CurrentCell = grid[0, grid.NewRowIndex];
+                Press(dialog, "btnCancel");
+            });
             Assert.Equal(0, Count("Head"));
             Assert.Equal("", Printed());
         }
 
         [Fact]
-        public void TheUncountedAmanetsRowsNeedASenderAndAWholeQuantity()
+        public void AnUncountedAmanetRowIsCheckedWhenItIsLeftAndKeepsTheUserOnIt()
         {
-            using (ListUncAmanetsForm dialog = new ListUncAmanetsForm())
+            StockInvForm form = Host.Open();
+            OnUncountedAmanets(form, (dialog, grid) =>
             {
-                dialog.Contents.Rows.Add("", 3m);
-                dialog.Contents.Rows.Add("Pošta", 2.5m);
-                dialog.Contents.Rows.Add(new string('x', 60), 3m);
-                dialog.Show();
-                DataGridView grid = Host.Field<DataGridView>(dialog, "gridContents");
-                Func<int, bool> refused = row =>
-                {
-                    DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(0, row);
-                    Host.Call(dialog, "OnGridContents_RowValidating", grid, e);
-                    return e.Cancel;
-                };
-                Assert.True(refused(0));
-                Assert.True(refused(1));
-                Assert.False(refused(2));
-                Assert.Equal(new string('x', 50), grid[0, 2].Value);
-                Assert.Equal(new[] { "Vnos naslova zbirnika/pošiljatelja je obvezen!", "Vnos količine je obvezen!",
-                    "Največja dovoljena dolžina naziva zbirnika/pošiljatelja je 50 znakov! Vnos bo skrajšan." }, CustomMessageBox.Messages);
-            }
+                Type(grid, 1, grid.NewRowIndex, "3");
+                Press(dialog, "btnOK");
+                Assert.True(dialog.Visible);
+                Assert.Equal(0, grid.CurrentCell.RowIndex);
+                Type(grid, 0, 0, "Banka Sever");
+                grid.CurrentCell = grid[0, grid.NewRowIndex];
+
+                TypeRow(grid, new string('x', 60), "2.5");
+                Assert.Equal(1, grid.CurrentCell.RowIndex);
+                Type(grid, 1, 1, "2");
+                grid.CurrentCell = grid[0, grid.NewRowIndex];
+                Press(dialog, "btnOK");
+            });
+
+            Assert.Equal(new[] { "Vnos naslova zbirnika/pošiljatelja je obvezen!",
+                "Največja dovoljena dolžina naziva zbirnika/pošiljatelja je 50 znakov! Vnos bo skrajšan.", "Vnos količine je obvezen!" }, CustomMessageBox.Messages);
+            Assert.Equal(1, Count("Position WHERE DocType = 10009 AND AddParam1 = 'Banka Sever' AND Amount1 = 3"));
+            Assert.Equal(1, Count("Position WHERE DocType = 10009 AND AddParam1 = '" + new string('x', 50) + "' AND Amount1 = 2"));
+            Assert.Equal(2, Count("Position WHERE DocType = 10009"));
         }
 
         [Fact]

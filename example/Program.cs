@@ -50,6 +50,9 @@ namespace Example
                 if (content.Controls.Count > 0) { ((Form)content.Controls[0]).Close(); }
             };
             InterFormCommunication.Singleton.HelpRequested += topic => MessageBox.Show("Tema pomoči: " + topic, "Pomoč");
+            // With no window manager Mono leaves no control focused once a modal dialog closes; it
+            // enables this window again then, and the focus goes back to its active control.
+            EnabledChanged += (s, e) => { if (Enabled) { BeginInvoke((Action)FocusActiveControl); } };
 
             Controls.Add(content);
             Controls.Add(tools);
@@ -72,6 +75,13 @@ namespace Example
                 items = item.DropDownItems;
             }
             return item;
+        }
+
+        private void FocusActiveControl()
+        {
+            Control active = this;
+            while (active is ContainerControl && ((ContainerControl)active).ActiveControl != null) { active = ((ContainerControl)active).ActiveControl; }
+            active.Focus();
         }
 
         /// <summary>Shows the plug-in's screen filling the main window; a second open brings it forward.</summary>

@@ -58,7 +58,12 @@ namespace EltaZo.SubForm.ZENDANIA.AccessControl
             status.SetBounds(10, 110, 400, 22);
             logIn.Click += (s, e) =>
             {
-                for (int i = 0; i < 2; i++) { LogIn(i + 1, Convert.ToInt32(ids[i].Text), names[i].Text); }
+                // A worker whose ID is not a number is not logged in.
+                for (int i = 0; i < 2; i++)
+                {
+                    int id;
+                    if (Int32.TryParse(ids[i].Text, out id)) { LogIn(i + 1, id, names[i].Text); }
+                }
             };
             logOut.Click += (s, e) => LogOut();
             Controls.AddRange(new Control[] { logIn, logOut, status });

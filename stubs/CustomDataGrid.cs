@@ -166,16 +166,41 @@ namespace EltaZo.ZENDANIA.CustomControls
 
         private bool leaveRefused;
 
-        /// <summary>A click on another row that the check refuses leaves the selection on the current cell.</summary>
+        /// <summary>
+        /// A click on another row that the check refuses leaves the selection on the current cell.
+        /// A click begins no edit where EditMode is EditProgrammatically.
+        /// </summary>
         protected override void OnMouseDown(MouseEventArgs e)
         {
             leaveRefused = false;
-            base.OnMouseDown(e);
+            userInput = true;
+            try { base.OnMouseDown(e); }
+            finally { userInput = false; }
             if (leaveRefused && CurrentCell != null)
             {
                 ClearSelection();
                 CurrentCell.Selected = true;
             }
+        }
+
+        /// <summary>Set while a click or a key is handled.</summary>
+        private bool userInput;
+
+        /// <summary>A keystroke begins no edit where EditMode is EditProgrammatically.</summary>
+        protected override bool ProcessKeyEventArgs(ref Message m)
+        {
+            userInput = true;
+            try { return base.ProcessKeyEventArgs(ref m); }
+            finally { userInput = false; }
+        }
+
+        /// <summary>
+        /// With EditProgrammatically only code begins an edit, as on .NET Framework; Mono also begins
+        /// one on a click on the current cell and on a keystroke.
+        /// </summary>
+        public override bool BeginEdit(bool selectAll)
+        {
+            return !(userInput && EditMode == DataGridViewEditMode.EditProgrammatically) && base.BeginEdit(selectAll);
         }
 
         /// <summary>Empty text stores DBNull, as .NET Framework's cells do.</summary>

@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
+using EltaZo.ZENDANIA.CustomControls;
 
 namespace EltaZo.Common.CustomComponents
 {
@@ -59,7 +60,8 @@ namespace EltaZo.Common.CustomComponents
 
     /// <summary>
     /// A toolbar of square buttons (groupBoxToolBar) beside the content (panel1). The transfer
-    /// and printer icons raise PrenosButtonClick and PrintButtonClick.
+    /// and printer icons raise PrenosButtonClick and PrintButtonClick; the page controls and the
+    /// ring mover act on the list of the active panel button (targetPanel).
     /// </summary>
     public class TwoPanels : Panel
     {
@@ -85,6 +87,7 @@ namespace EltaZo.Common.CustomComponents
             groupBoxToolBar.FlowDirection = FlowDirection.TopDown;
             groupBoxToolBar.Dock = DockStyle.Left;
             groupBoxToolBar.Width = 50;
+            groupBoxToolBar.AutoSize = true; // a second column when the buttons outgrow the height
             panel1.Dock = DockStyle.Fill;
             foreach (ToolBoxButton b in new[] { buttonPrenos, buttonPrint })
             {
@@ -103,9 +106,62 @@ namespace EltaZo.Common.CustomComponents
 
         public void showPrenosIcon() { buttonPrenos.Visible = true; }
         public void showPrinterIcon() { buttonPrint.Visible = true; }
-        // Paging and the ring mover are not rebuilt.
-        public void showPageControls() { }
-        public void showRingMover() { }
+
+        public Button buttonPageUp = new Button { Text = "▲▲" };
+        public Button buttonPageDown = new Button { Text = "▼▼" };
+        public Button buttonRingUp = new Button { Text = "▲" };
+        public Button buttonRingDown = new Button { Text = "▼" };
+
+        /// <summary>Two buttons that page the active button's list up and down by the rows it shows at once.</summary>
+        public void showPageControls()
+        {
+            AddToolButton(buttonPageUp, () => Page(-1));
+            AddToolButton(buttonPageDown, () => Page(1));
+        }
+
+        /// <summary>Two buttons that move the active button's list's current row one up and one down, as a click on that row does.</summary>
+        public void showRingMover()
+        {
+            AddToolButton(buttonRingUp, () => Move(-1));
+            AddToolButton(buttonRingDown, () => Move(1));
+        }
+
+        private void AddToolButton(Button button, Action click)
+        {
+            button.Size = toolBoxButtonPanel1.Size;
+            button.Click += (s, e) => click();
+            groupBoxToolBar.Controls.Add(button);
+        }
+
+        /// <summary>The list of the active panel button.</summary>
+        private DataGridView ActiveList
+        {
+            get
+            {
+                foreach (Control c in groupBoxToolBar.Controls)
+                {
+                    if (c is ToolBoxButton && ((ToolBoxButton)c).Active) { return ((ToolBoxButton)c).targetPanel as DataGridView; }
+                }
+                return null;
+            }
+        }
+
+        private void Page(int pages)
+        {
+            ZENDANIACustomDataGridView list = ActiveList as ZENDANIACustomDataGridView;
+            if (list == null || list.Rows.Count == 0) { return; }
+            int first = list.FirstShownRow + pages * Math.Max(1, list.DisplayedRowCount(false));
+            list.FirstShownRow = Math.Max(0, Math.Min(list.Rows.Count - 1, first));
+        }
+
+        private void Move(int rows)
+        {
+            DataGridView list = ActiveList;
+            if (list == null || list.Rows.Count == 0) { return; }
+            int row = list.CurrentCell == null ? (rows > 0 ? 0 : -1) : list.CurrentCell.RowIndex + rows;
+            int column = list.CurrentCell == null ? list.Columns.GetFirstColumn(DataGridViewElementStates.Visible).Index : list.CurrentCell.ColumnIndex;
+            if (row >= 0 && row < list.Rows.Count) { list.CurrentCell = list[column, row]; }
+        }
 
         /// <summary>The clicked button becomes the active one.</summary>
         public void toolBoxButtonPanel_MouseClick(object sender, MouseEventArgs e)

@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace EltaZo.ZENDANIA.CustomControls
@@ -215,6 +216,29 @@ namespace EltaZo.ZENDANIA.CustomControls
             public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, TypeConverter formattedValueTypeConverter, TypeConverter valueTypeConverter)
             {
                 return "".Equals(formattedValue) ? DBNull.Value : base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+            }
+        }
+
+        /// <summary>
+        /// The first row shown; set, it scrolls that row to the top, as .NET Framework's
+        /// FirstDisplayedScrollingRowIndex does (Mono's only keeps the number, so its scroll bar is
+        /// moved and its own scroll handler lays the rows out). The two-panel control pages with it.
+        /// </summary>
+        internal int FirstShownRow
+        {
+            get
+            {
+                int row = 0;
+                for (int top = 0; row < Rows.Count && top + Rows[row].Height <= VerticalScrollBar.Value; row++) { top += Rows[row].Height; }
+                return row;
+            }
+            set
+            {
+                int top = Rows.Cast<DataGridViewRow>().Take(value).Sum(r => r.Height);
+                VerticalScrollBar.Value = Math.Max(VerticalScrollBar.Minimum, Math.Min(top, VerticalScrollBar.Maximum - VerticalScrollBar.LargeChange + 1));
+                MethodInfo scrolled = typeof(DataGridView).GetMethod("OnVScrollBarScroll", BindingFlags.Instance | BindingFlags.NonPublic);
+                if (scrolled == null) { FirstDisplayedScrollingRowIndex = value; }
+                else { scrolled.Invoke(this, new object[] { this, new ScrollEventArgs(ScrollEventType.ThumbPosition, VerticalScrollBar.Value) }); }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Windows.Forms;
+using EltaZo.Common.CustomComponents;
 using EltaZo.SubForm.ZENDANIA.StockInventory;
 using Xunit;
 
@@ -86,6 +87,26 @@ namespace StockInventory.Tests
             Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0002");
             Assert.Equal(new[] { "50 c", "S-1" }, Host.Shown(Host.Grid(form, "dgvKosovno"), "Apoen"));
             Assert.Equal("Skupaj: 40.00 €", Host.Sum(form));
+        }
+
+        [Fact]
+        public void TheRingMoverMovesTheListOfTheActivePanelButton()
+        {
+            Db.CountDocument();
+            Db.Stock(1, "0001", "C200", 4);
+            Db.Stock(2, "0001", "C050", 2);
+            StockInvForm form = Host.Open();
+            TwoPanels panels = Host.Field<TwoPanels>(form, "panele");
+            Host.Field<TabControl>(form, "tabControlView").SelectedIndex = 1;
+            DataGridView pieces = Host.Grid(form, "dgvKosovno");
+            int row = pieces.CurrentCell.RowIndex;
+            panels.buttonRingDown.PerformClick();
+            Assert.Equal(row + 1, pieces.CurrentCell.RowIndex);
+
+            Host.Call(Host.Field<ToolBoxButton>(form, "buttonPanelTopLeft"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            panels.buttonRingDown.PerformClick();
+            Assert.Equal("INV1", Host.Grid(form, "dgvStockType").CurrentRow.Cells["Head"].Value);
+            Assert.Equal("Skupaj: 340.00 €", Host.Sum(form));
         }
 
         [Fact]

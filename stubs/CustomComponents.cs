@@ -107,10 +107,10 @@ namespace EltaZo.Common.CustomComponents
         public void showPrenosIcon() { buttonPrenos.Visible = true; }
         public void showPrinterIcon() { buttonPrint.Visible = true; }
 
-        public Button buttonPageUp = new Button { Text = "▲▲" };
-        public Button buttonPageDown = new Button { Text = "▼▼" };
-        public Button buttonRingUp = new Button { Text = "▲" };
-        public Button buttonRingDown = new Button { Text = "▼" };
+        private readonly Button buttonPageUp = new Button { Text = "▲▲" };
+        private readonly Button buttonPageDown = new Button { Text = "▼▼" };
+        private readonly Button buttonRingUp = new Button { Text = "▲" };
+        private readonly Button buttonRingDown = new Button { Text = "▼" };
 
         /// <summary>Two buttons that page the active button's list up and down by the rows it shows at once.</summary>
         public void showPageControls()

@@ -119,7 +119,7 @@ namespace EltaZo.ZENDANIA.CustomControls
             finally { moving = false; }
         }
 
-        /// <summary>Mono's own row adding is left out: entering the new row adds the row above.</summary>
+        /// <summary>Mono's own adding for a bound grid (which commits an empty row too) is left out; SetCurrentCellAddressCore adds the row.</summary>
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
             if (DataSource == null) { base.OnUserAddedRow(e); }

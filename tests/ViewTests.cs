@@ -96,15 +96,15 @@ namespace StockInventory.Tests
             Db.Stock(1, "0001", "C200", 4);
             Db.Stock(2, "0001", "C050", 2);
             StockInvForm form = Host.Open();
-            TwoPanels panels = Host.Field<TwoPanels>(form, "panele");
+            Button ringDown = Host.Field<Button>(Host.Field<TwoPanels>(form, "panele"), "buttonRingDown");
             Host.Field<TabControl>(form, "tabControlView").SelectedIndex = 1;
             DataGridView pieces = Host.Grid(form, "dgvKosovno");
             int row = pieces.CurrentCell.RowIndex;
-            panels.buttonRingDown.PerformClick();
+            ringDown.PerformClick();
             Assert.Equal(row + 1, pieces.CurrentCell.RowIndex);
 
             Host.Call(Host.Field<ToolBoxButton>(form, "buttonPanelTopLeft"), "OnMouseClick", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
-            panels.buttonRingDown.PerformClick();
+            ringDown.PerformClick();
             Assert.Equal("INV1", Host.Grid(form, "dgvStockType").CurrentRow.Cells["Head"].Value);
             Assert.Equal("Skupaj: 340.00 €", Host.Sum(form));
         }

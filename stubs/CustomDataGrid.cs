@@ -131,7 +131,8 @@ namespace EltaZo.ZENDANIA.CustomControls
         /// </summary>
         private bool LeaveRow()
         {
-            int row = CurrentCell == null ? -1 : CurrentCell.RowIndex;
+            DataGridViewCell cell = CurrentCell; // Mono's CurrentCellAddress can lag behind it
+            int row = cell == null ? -1 : cell.RowIndex;
             if (row < 0 || row == NewRowIndex) { return true; }
             if (!EndEdit(DataGridViewDataErrorContexts.LeaveControl)) { return false; }
             DataRowView item = Rows[row].DataBoundItem as DataRowView;
@@ -141,10 +142,10 @@ namespace EltaZo.ZENDANIA.CustomControls
                 Data.CancelCurrentEdit();
                 return true;
             }
-            DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(CurrentCellAddress.X, row);
+            DataGridViewCellCancelEventArgs e = new DataGridViewCellCancelEventArgs(cell.ColumnIndex, row);
             OnRowValidating(e);
             if (e.Cancel) { return false; }
-            OnRowValidated(new DataGridViewCellEventArgs(CurrentCellAddress.X, row));
+            OnRowValidated(new DataGridViewCellEventArgs(cell.ColumnIndex, row));
             if (item != null && item.IsNew)
             {
                 Data.EndCurrentEdit();

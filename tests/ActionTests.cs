@@ -13,8 +13,6 @@ namespace StockInventory.Tests
     {
         public ActionTests() { Host.Fresh(); Db.Coins(); }
 
-        private static TwoPanels Panels(StockInvForm form) { return Host.Field<TwoPanels>(form, "panele"); }
-
         private static string Printed() { return File.Exists(Host.Printed) ? File.ReadAllText(Host.Printed) : ""; }
 
         private static int Count(string from) { return Convert.ToInt32(Db.Query("SELECT count(*) FROM db2nspajek." + from).Rows[0][0]); }
@@ -210,9 +208,9 @@ namespace StockInventory.Tests
             Db.Stock(1, "0001", "C200", 4);
             StockInvForm form = Host.Open();
             Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0001");
-            Panels(form).buttonPrint.PerformClick();
+            Host.Panels(form).buttonPrint.PerformClick();
             Host.Field<TabControl>(form, "tabControlView").SelectedIndex = 1;
-            Panels(form).buttonPrint.PerformClick();
+            Host.Panels(form).buttonPrint.PerformClick();
 
             string[] reports = Printed().Split(new[] { "Report: " }, StringSplitOptions.RemoveEmptyEntries);
             Assert.Equal(2, reports.Length);
@@ -244,7 +242,7 @@ namespace StockInventory.Tests
             Db.Stock(1, "0001", "C200", 3);
             Db.Stock(2, "0002", "C010", 5);
             StockInvForm form = OpenOnCount();
-            Panels(form).buttonPrenos.PerformClick();
+            Host.Panels(form).buttonPrenos.PerformClick();
 
             Assert.Contains("Stanje zaloge: 170", CustomMessageBox.Messages[1]);
             Assert.Equal(6, Amount("0001", "C200"));
@@ -261,7 +259,7 @@ namespace StockInventory.Tests
             StockInvForm form = OpenOnCount();
             CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.Yes);
             CustomMessageBox.Answers.Enqueue(CustomMessageBoxResult.No);
-            Panels(form).buttonPrenos.PerformClick();
+            Host.Panels(form).buttonPrenos.PerformClick();
             Assert.Equal(3, Amount("0001", "C200"));
             Assert.Equal(1, Count("Stock WHERE OwnCode = 1"));
             Assert.Equal("", Printed());
@@ -272,7 +270,7 @@ namespace StockInventory.Tests
         {
             Db.Stock(1, "REL01", "C200", 3);
             StockInvForm form = OpenOnCount();
-            Panels(form).buttonPrenos.PerformClick();
+            Host.Panels(form).buttonPrenos.PerformClick();
             Assert.StartsWith("Prenos inventure v trenutno stanje ni mogoč", CustomMessageBox.Messages[1]);
             Assert.Contains("LocCode:REL01", CustomMessageBox.Messages[2]);
             Assert.Equal(3, Amount("REL01", "C200"));
@@ -284,11 +282,11 @@ namespace StockInventory.Tests
             Db.Head("INV2", 10004, "CURRENT_DATE");
             Db.Stock(1, "0001", "C200", 3);
             StockInvForm form = Host.Open();
-            Panels(form).buttonPrenos.PerformClick();
+            Host.Panels(form).buttonPrenos.PerformClick();
             Assert.StartsWith("Izbrano je trenutno stanje zaloge!", CustomMessageBox.Messages.Last());
 
             Host.Choose(Host.Grid(form, "dgvStockType"), "Head", "INV2");
-            Panels(form).buttonPrenos.PerformClick();
+            Host.Panels(form).buttonPrenos.PerformClick();
             Assert.Equal("Finančno stanje inventurnega dokumenta je enako 0 €. Prenos stanja onemogočen!", CustomMessageBox.Messages.Last());
         }
     }

@@ -63,6 +63,9 @@ namespace StockInventory.Tests
 
         public static DataGridView Grid(StockInvForm form, string name) { return Field<DataGridView>(form, name); }
 
+        /// <summary>The screen's two-panel control with its toolbar.</summary>
+        public static TwoPanels Panels(StockInvForm form) { return Field<TwoPanels>(form, "panele"); }
+
         /// <summary>The money total shown under the money tab.</summary>
         public static string Sum(StockInvForm form) { return Field<FinancialReportTabForm>(form, "finRepTab").labelSum.Text; }
 

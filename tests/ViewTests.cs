@@ -96,7 +96,7 @@ namespace StockInventory.Tests
             Db.Stock(1, "0001", "C200", 4);
             Db.Stock(2, "0001", "C050", 2);
             StockInvForm form = Host.Open();
-            Button ringDown = Host.Field<Button>(Host.Field<TwoPanels>(form, "panele"), "buttonRingDown");
+            Button ringDown = Host.Field<Button>(Host.Panels(form), "buttonRingDown");
             Host.Field<TabControl>(form, "tabControlView").SelectedIndex = 1;
             DataGridView pieces = Host.Grid(form, "dgvKosovno");
             int row = pieces.CurrentCell.RowIndex;

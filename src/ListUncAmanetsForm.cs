@@ -85,6 +85,9 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
         /// </summary>
         private void OnGridContents_RowValidating(object sender, DataGridViewCellCancelEventArgs e)
         {
+            // The blank new row holds no data, and its cells no values: it is not checked.
+            if (gridContents.Rows[e.RowIndex].IsNewRow) { return; }
+
             // A row with both cells empty is held without a message, so the user stays on it.
             if (String.IsNullOrEmpty(gridContents[0, e.RowIndex].Value.ToString()) &&
                 String.IsNullOrEmpty(gridContents[1, e.RowIndex].Value.ToString()))

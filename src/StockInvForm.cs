@@ -603,8 +603,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                 ZENDANIAAccessForm accForm = (ZENDANIAAccessForm)InterFormCommunication.Singleton.PluginsSubForms[iAccForm].GetForm();
 
                 #endregion
-                // If reading fails, an empty table comes back after the error is shown. The
-                // document head is then still written, with no positions.
+                // If reading or writing fails, the error is shown and nothing is written or printed.
                 using (DataTable data = GetActiveStockStatus("0001"))
                 {
                     using (EltaZo.SubForm.ZENDANIA.StockInventory.CrystalReport.CRFreeIssue objCRCSortirka = new EltaZo.SubForm.ZENDANIA.StockInventory.CrystalReport.CRFreeIssue())
@@ -615,7 +614,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                         String head = "SKA" + DateTime.Now.Year + Definitions.Singleton.AddLeadingZeros(DateTime.Now.Month, 2) + Definitions.Singleton.AddLeadingZeros(DateTime.Now.Day, 2) + Definitions.Singleton.AddLeadingZeros(DateTime.Now.Hour, 2) + Definitions.Singleton.AddLeadingZeros(DateTime.Now.Minute, 2) + Definitions.Singleton.AddLeadingZeros(DateTime.Now.Second, 2);
                        
                         // The document is written before printing, so a print failure still leaves
-                        // the stock issued.
+                        // the stock issued; a write failure prints nothing.
                         CreateFreeIssueDocument(head, data);
                         objCRCSortirka.SetDataSource(data);
                         objCRCSortirka.SetParameterValue("DocTitle", "Izdaja iz skladišča");
@@ -692,8 +691,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
 
         /// <summary>
         /// Returns nonzero active (status 1) stock at a location. Amount is Qty × Price1, and
-        /// Unit1Type is kept so the issue can copy the unit. Errors are shown and an empty table
-        /// named "Contents" is returned.
+        /// Unit1Type is kept so the issue can copy the unit. Errors are shown and handed on to the
+        /// caller, so nothing is issued from a stock that could not be read.
         /// </summary>
         private DataTable GetActiveStockStatus(String locCode)
         {
@@ -745,6 +744,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
             catch (Exception ex)
             {
                 CustomMessageBox.Show("StockInvForm->GetSortirkaStockStatus(). Napaka: " + ex.Message, true);
+                throw;
             }
 
             return table;
@@ -752,8 +752,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
 
         /// <summary>
         /// Writes a 10009 document: a head, a delivery note with DelNote "0", and one FREEITEM0000
-        /// position per row. Each position stores SenderText in AddParam1 and Amount in Amount1. No
-        /// transaction is used.
+        /// position per row. Each position stores SenderText in AddParam1 and Amount in Amount1. All
+        /// in one transaction; an error is shown and handed on, so the caller prints no slip.
         /// </summary>
         private void CreateUncountedAmanetsDocument(string documentHead, DataTable contents)
         {
@@ -766,6 +766,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                     using (OdbcCommand odbcComm = new OdbcCommand("", odbcConn))
                     {
                         odbcConn.Open();
+                        // All rows are written in one transaction: an error leaves none of them.
+                        odbcComm.Transaction = odbcConn.BeginTransaction();
 
                         #region insert into document head
                         odbcComm.CommandText = "INSERT INTO " + strDB2NS + ".Head ( " +
@@ -876,6 +878,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                             pos++;
                         }
                         #endregion
+                        odbcComm.Transaction.Commit();
                         odbcConn.Close();
                     }
                 }
@@ -883,13 +886,14 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
             catch (Exception ex)
             {
                 CustomMessageBox.Show("StockInvForm->CreateUncountedAmanetsDocument(). Napaka: " + ex.Message, true);
+                throw;
             }
         }
 
         /// <summary>
         /// Per row: a position, a new Stock row at location "0" with status 9, and a link from that
-        /// row to the position. The original active rows are then deleted. No transaction is used,
-        /// so rows written before an exception remain.
+        /// row to the position. The original active rows are then deleted. All in one transaction;
+        /// an error is shown and handed on, so the caller prints no slip.
         /// </summary>
         private void CreateFreeIssueDocument(string documentHead, DataTable contents)
         {
@@ -904,6 +908,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                     using (OdbcCommand odbcComm = new OdbcCommand("", odbcConn))
                     {
                         odbcConn.Open();
+                        // All rows are written in one transaction: an error leaves none of them.
+                        odbcComm.Transaction = odbcConn.BeginTransaction();
 
                         #region insert into issue document head
                         odbcComm.CommandText = "INSERT INTO " + strDB2NS + ".Head ( " +
@@ -1126,13 +1132,15 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                             odbcComm.ExecuteNonQuery();
                         }
                         #endregion
+                        odbcComm.Transaction.Commit();
                         odbcConn.Close();
                     }
                 }
             }
             catch (Exception ex)
             {
-                CustomMessageBox.Show("StockInvForm->CreateUncountedAmanetsDocument(). Napaka: " + ex.Message, true);
+                CustomMessageBox.Show("StockInvForm->CreateFreeIssueDocument(). Napaka: " + ex.Message, true);
+                throw;
             }
         }
 
@@ -1345,6 +1353,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                                 #region izris CR in narejen prenos
 
                                 OdbcTransaction t = null;
+                                bool committed = false;
                                 try
                                 {
                                     t = odbcConnCheck.BeginTransaction();
@@ -1448,13 +1457,21 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
 
                                     #region amaneti iz inventure v zalogo
                                     DataRow[] rows = null;
-                                    // Amanets are taken from the PerObjectRep currently loaded, so
-                                    // only those in the location view that was selected at load
-                                    // time are transferred.
-                                    if (dsRepData.Tables.Contains("PerObjectRep"))
-                                    {
-                                        rows = dsRepData.Tables["PerObjectRep"].Select("[Code] = 'INVAMA0000'");
-                                    }
+                                    // Amanets are read from the count document itself, for all its
+                                    // locations as the counts above, whatever location is shown.
+                                    odbcCommand.CommandText = "SELECT Stock.LocCode, Stock.ObjectSerial AS Apoen FROM " + strDB2NS + ".Stock Stock " +
+                                        "WHERE Stock.Sidd IN (SELECT Sidd FROM " + strDB2NS + ".Documents_Stock_Link WHERE Head = ? AND Firm = ? AND DocType = ?) " +
+                                        "AND Stock.ObjectCode = ? AND Stock.ObjectSerial IS NOT NULL";
+                                    odbcCommand.Parameters.Clear();
+                                    odbcCommand.Parameters.AddWithValue("@HEAD", dgvStockType.SelectedRows[0].Cells["Head"].Value.ToString());
+                                    odbcCommand.Parameters.AddWithValue("@FIRM", Convert.ToInt32(MainProgramSettings.defaultInstance.settingsFile["defaultFirm"]));
+                                    odbcCommand.Parameters.AddWithValue("@TYPE", 10004);
+                                    odbcCommand.Parameters.AddWithValue("@SERCODE2", "INVAMA0000");
+                                    reader = odbcCommand.ExecuteReader();
+                                    DataTable amanets = new DataTable();
+                                    amanets.Load(reader);
+                                    reader.Dispose();
+                                    rows = amanets.Select();
                                     if (rows != null && rows.Length != 0)
                                     {
                                         odbcCommand2 = new OdbcCommand();
@@ -1540,6 +1557,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
 
                                     //commit
                                     t.Commit();
+                                    committed = true;
 
                                     #region IZRIS prepisa zaloge v sistemu LANSAREN
                                     ZENDANIAAccessForm accForm = (ZENDANIAAccessForm)InterFormCommunication.Singleton.PluginsSubForms[iAccForm].GetForm();
@@ -1568,8 +1586,9 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                                 }
                                 catch (Exception ex)
                                 {
-                                    t.Rollback();
-                                    CustomMessageBox.Show("Prišlo je do napake pri prepisu inventure v aktivno zalogo!\nNapaka: "
+                                    // After the commit only the report can fail: the transfer stands.
+                                    if (!committed) { t.Rollback(); }
+                                    CustomMessageBox.Show((committed ? "Prenos inventure v aktivno zalogo je bil izveden, poročila pa ni bilo mogoče natisniti!" : "Prišlo je do napake pri prepisu inventure v aktivno zalogo!") + "\nNapaka: "
                                 + ex.Message, true);
 
                                 }
@@ -1942,7 +1961,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
 
                         parentSICOrdered = OrderGroup(prevSIC);
 
-                        foreach(String s in parentSICOrdered)
+                        // As for the last group below: a group with no chain start gets no entry.
+                        foreach(String s in parentSICOrdered ?? new List<String>())
                         {
                         if (leavesOrdered.ContainsKey(firstSIC))
                             {
@@ -2926,6 +2946,18 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
             if (odbcConn != null)
             {
                 odbcConn.Dispose();
+            }
+            if (readerAbraxas != null)
+            {
+                readerAbraxas.Dispose();
+            }
+            if (odbcCommandAbraxas != null)
+            {
+                odbcCommandAbraxas.Dispose();
+            }
+            if (odbcConnAbraxas != null)
+            {
+                odbcConnAbraxas.Dispose();
             }
             #endregion
         }

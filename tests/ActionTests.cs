@@ -101,6 +101,35 @@ namespace StockInventory.Tests
             Assert.Equal(1, Count("Stock WHERE LocCode = '0001'"));
         }
 
+        /// <summary>Runs the action while the database refuses the table's rows of the document type.</summary>
+        private static void Refusing(string table, int docType, Action action)
+        {
+            Db.Exec("ALTER TABLE db2nspajek." + table + " ADD CONSTRAINT refused CHECK (DocType <> " + docType + ")");
+            try { action(); }
+            finally { Db.Exec("ALTER TABLE db2nspajek." + table + " DROP CONSTRAINT refused"); }
+        }
+
+        [Fact]
+        public void AnIssueOrAListOfUncountedAmanetsThatFailsToBeWrittenLeavesNoRowsAndIsNotPrinted()
+        {
+            Db.Stock(1, "0001", "C200", 4);
+            StockInvForm form = Host.Open();
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0001");
+            Refusing("Documents_Stock_Link", 10006, () => IssueButton(form).PerformClick());
+            Assert.Equal(0, Count("Head"));
+            Assert.Equal(0, Count("Position"));
+            Assert.Equal(1, Count("Stock WHERE LocCode = '0001'"));
+
+            Refusing("Position", 10009, () => OnUncountedAmanets(form, (dialog, grid) =>
+            {
+                TypeRow(grid, "Banka Sever", "1");
+                Press(dialog, "btnOK");
+            }));
+            Assert.Equal(0, Count("Head"));
+            Assert.Equal(0, Count("DelNote"));
+            Assert.Equal("", Printed());
+        }
+
         /// <summary>Clicks the button while a timer works the dialog that it opens, as a user does.</summary>
         private static void OnUncountedAmanets(StockInvForm form, Action<ListUncAmanetsForm, DataGridView> work)
         {
@@ -250,6 +279,31 @@ namespace StockInventory.Tests
             Assert.Equal(2, Amount("0002", "C050"));
             Assert.Contains("Report: CRTransferReport", Printed());
             Assert.StartsWith("Prenos Inventurnega stanja v trenutno stanje zaloge je bil uspešno izveden!", CustomMessageBox.Messages.Last());
+        }
+
+        [Fact]
+        public void AmanetsOfAllLocationsAreTransferredWhileOneLocationIsShown()
+        {
+            Db.Stock(1, "0001", "C200", 3);
+            StockInvForm form = OpenOnCount();
+            Host.Choose(Host.Grid(form, "dgvLocation"), "Code", "0002");
+            Host.Panels(form).buttonPrenos.PerformClick();
+            Assert.Equal(6, Amount("0001", "C200"));
+        }
+
+        [Fact]
+        public void ATransferWhoseReportFailsToPrintStandsAndSaysSo()
+        {
+            Directory.CreateDirectory(Host.Printed); // the printer refuses: its file can't be written
+            try
+            {
+                Db.Stock(1, "0001", "C200", 3);
+                StockInvForm form = OpenOnCount();
+                Host.Panels(form).buttonPrenos.PerformClick();
+            }
+            finally { Directory.Delete(Host.Printed); }
+            Assert.Equal(6, Amount("0001", "C200"));
+            Assert.StartsWith("Prenos inventure v aktivno zalogo je bil izveden, poročila pa ni bilo mogoče natisniti!", CustomMessageBox.Messages.Last());
         }
 
         [Fact]

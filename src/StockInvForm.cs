@@ -2258,7 +2258,7 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                             r["Code"] = reader["ObjectCode"].ToString();
                             r["Apoen"] = reader["ObjectSerial"].ToString();
                             // Each serial counts as one piece. Amanets are marked "REL" and other
-                            // serials "ID"; the amanet transfer later finds them by Code
+                            // serials "ID"; the amanet money totals below find them by Code
                             // INVAMA0000.
                             r["Količina"] = 1;
                             if (reader["ObjectCode"].ToString() == "INVAMA0000")

@@ -256,8 +256,6 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                     }
                     odbcConn.Close();
                 }
-
-                string s = e.Row.Cells[1].Value.ToString().Trim();
             }
             catch (Exception ex)
             {
@@ -466,8 +464,8 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
                 Graphics g1 = Graphics.FromImage(bmOne);
 
                 #region koordinate gumba "dodaj nepopisan amanet"
-                double hei1 = (double) buttonAddUncAmanet.Height;
-                double wid1 = (double) buttonAddUncAmanet.Width;
+                double hei1 = buttonAddUncAmanet.Height;
+                double wid1 = buttonAddUncAmanet.Width;
 
                 Point[] figurePointsOuter = new Point[] 
                 { new Point((int) (0.066666666666666666666666666666667 * hei1), (int) (0.86666666666666666666666666666667 * wid1)),

@@ -30,11 +30,9 @@ namespace EltaZo.SubForm.ZENDANIA.StockInventory
             if (iAccForm >= 0)
             {
                 AccessControl.ZENDANIAAccessForm accForm = (AccessControl.ZENDANIAAccessForm)InterFormCommunication.Singleton.PluginsSubForms[iAccForm].GetForm();
-                UserData user1 = new UserData();
                 // Both users must be enabled; one logged-in user is not enough to open the screen.
-                user1 = accForm.user1LogedIn;
-                UserData user2 = new UserData();
-                user2 = accForm.user2LogedIn;
+                UserData user1 = accForm.user1LogedIn;
+                UserData user2 = accForm.user2LogedIn;
                 if (user1.Enabled == false || user2.Enabled == false)
                 {
                     CustomMessageBox.Show("Neprijavljen uporabnik. Dostop zavrnjen!", true, true);

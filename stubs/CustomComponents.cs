@@ -122,8 +122,8 @@ namespace EltaZo.Common.CustomComponents
         /// <summary>Two buttons that move the active button's list's current row one up and one down, as a click on that row does.</summary>
         public void showRingMover()
         {
-            AddToolButton(buttonRingUp, () => Move(-1));
-            AddToolButton(buttonRingDown, () => Move(1));
+            AddToolButton(buttonRingUp, () => MoveCurrentRow(-1));
+            AddToolButton(buttonRingDown, () => MoveCurrentRow(1));
         }
 
         private void AddToolButton(Button button, Action click)
@@ -154,7 +154,7 @@ namespace EltaZo.Common.CustomComponents
             list.FirstShownRow = Math.Max(0, Math.Min(list.Rows.Count - 1, first));
         }
 
-        private void Move(int rows)
+        private void MoveCurrentRow(int rows)
         {
             DataGridView list = ActiveList;
             if (list == null || list.Rows.Count == 0) { return; }

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace StockInventory.Tests
 {
-    /// <summary>Job 1: opening the screen from the host.</summary>
+    /// <summary>Opening the screen from the host.</summary>
     public class AccessTests
     {
         public AccessTests() { Host.Fresh(); }

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace StockInventory.Tests
 {
-    /// <summary>Jobs 7 to 11: the screen's actions, from its own buttons and handlers.</summary>
+    /// <summary>The screen's actions, from its own buttons and handlers.</summary>
     public class ActionTests
     {
         public ActionTests() { Host.Fresh(); Db.Coins(); }

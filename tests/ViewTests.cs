@@ -6,7 +6,7 @@ using Xunit;
 
 namespace StockInventory.Tests
 {
-    /// <summary>Jobs 2 to 6: the screen's views, on data each test makes.</summary>
+    /// <summary>The screen's views, on data each test makes.</summary>
     public class ViewTests
     {
         public ViewTests() { Host.Fresh(); Db.Coins(); }
